@@ -1,0 +1,14 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+
+public class DelayedDeactivation : MonoBehaviour {
+	public float delay = 2f;
+		
+	IEnumerator Start () {
+		yield return new WaitForSeconds(delay);
+		gameObject.SetActive( false);
+
+	}
+
+}
