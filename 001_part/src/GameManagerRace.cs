@@ -224,14 +224,14 @@ public class GameManagerRace : GameManager {
 		
 		Stoplight stoplight = FindObjectOfType(typeof(Stoplight)) as Stoplight;
 
-		// Waits until a nonzero start time exists: the master takes it from network time, others
-		// poll the room property every 0.1 s.
+		// Waits until a nonzero start time exists: the master takes it from network time and stores
+		// it in the room property "startTimeRaceCountdown", which the others poll every 0.1 s.
 		while(g.startTimeRaceCountdown==0){
 			if (PhotonNetwork.isMasterClient) {
 				g.startTimeRaceCountdown=PhotonNetwork.time;
 				if (g.startTimeRaceCountdown>0) {
 					print ("__NEW startTime:"+g.startTimeRaceCountdown);
-					PhotonNetwork.room.customProperties["startTime"]=g.startTimeRaceCountdown;
+					PhotonNetwork.room.customProperties["startTimeRaceCountdown"]=g.startTimeRaceCountdown;
 					PhotonNetwork.room.SetCustomProperties(PhotonNetwork.room.customProperties);
 					break;
 				}

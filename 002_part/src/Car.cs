@@ -193,10 +193,10 @@ public class Car : MonoBehaviour
     private float handbrakeTimer = 1f;
 
     // Skidmarks
-    public Skidmarks skidmarks_Snow = null;
-    public Skidmarks skidmarks_Dirt = null;
-    public Skidmarks skidmarks_Street = null;
-    private Skidmarks skidmarks;
+    public Meshtrail skidmarks_Snow = null;
+    public Meshtrail skidmarks_Dirt = null;
+    public Meshtrail skidmarks_Street = null;
+    private Meshtrail skidmarks;
     private ParticleEmitter skidSmoke;
     public float[] skidmarkTime = null;
     public int skidThresh = 20;
@@ -297,6 +297,7 @@ public class Car : MonoBehaviour
 
     public virtual void Awake()
     {
+        Main();
         g = (Game)UnityEngine.Object.FindObjectOfType(typeof(Game));
         tf = transform;
         carCam = (CarCam)UnityEngine.Object.FindObjectOfType(typeof(CarCam));
@@ -767,7 +768,7 @@ public class Car : MonoBehaviour
         if (!isPlayer) { skidmarks = null; }
         else if (skidmarks)
         {
-            skidmarks = (Skidmarks)UnityEngine.Object.Instantiate(skidmarks, new Vector3(0, 0, 0), Quaternion.identity);
+            skidmarks = (Meshtrail)UnityEngine.Object.Instantiate(skidmarks, new Vector3(0, 0, 0), Quaternion.identity);
             skidSmoke = (ParticleEmitter)skidmarks.GetComponentInChildren(typeof(ParticleEmitter));
             skidmarkTime = new float[4];
             int i2 = 0;
@@ -2241,8 +2242,8 @@ public class Car : MonoBehaviour
         // 3. Second Wind FLAG TAKEN / CLAIM FLAG
         if (Game.multiplayerMode == "arena" && isPlayer && isActive && type != "jet")
         {
-            if (((UnityEngine.Object)col).name == RuntimeServices.op_Addition("flag-", enemyTeamName)) { StartCoroutine(grabFlag((Flag)((UnityEngine.Object)col).gameObject.GetComponent(typeof(Flag)))); }
-            else if (((UnityEngine.Object)col).name == RuntimeServices.op_Addition("baseTrig-", teamName)) { StartCoroutine(captureFlag(((UnityEngine.Object)col).gameObject.transform.parent.gameObject)); }
+            if (((UnityEngine.Object)col).name == RuntimeServices.op_Addition("flag-", enemyTeamName)) { StartCoroutine(grabFlag((Flag)col.gameObject.GetComponent(typeof(Flag)))); }
+            else if (((UnityEngine.Object)col).name == RuntimeServices.op_Addition("baseTrig-", teamName)) { StartCoroutine(captureFlag(col.gameObject.transform.parent.gameObject)); }
         }
     }
 

@@ -25,9 +25,11 @@ using UnityEngine;
 		}
 	}
 	
+	void Start() { Main(); }
+	
 	/// <summary>
-	/// Unity does not call Main on its own, so soundController and car stay null until something
-	/// calls it.
+	/// Unity does not call Main on its own, so Start calls it; until then soundController and car
+	/// stay null.
 	/// </summary>
 	new public void Main(){
 		soundController = (SoundController)transform.root.GetComponent(typeof(SoundController));

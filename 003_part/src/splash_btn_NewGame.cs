@@ -73,9 +73,9 @@ public class splash_btn_NewGame : MonoBehaviour { //Splash New Game button scrip
             }
             yield return new WaitForSeconds(0.04f);
         }
-        // Game.offsetLevelNum is the scene for track 1, since track plus offset is the scene
-        // index.
-        Application.LoadLevel(Game.offsetLevelNum);
+        // Track 1's scene is its trackNum plus Game.offsetLevelNum, as Continue and the level
+        // buttons load it.
+        Application.LoadLevel(1 + Game.offsetLevelNum);
         yield break;
     }
 
