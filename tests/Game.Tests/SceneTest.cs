@@ -44,7 +44,7 @@ namespace GameTests
 		protected bool Logged(string part) { return log.Exists(l => l.Contains(part)); }
 
 		/// <summary>Registers a scene under that index and name and loads it, as the engine loads a level.</summary>
-		protected static void Scene(int index, string name, Action build)
+		protected static void Scene(int index, string name, System.Action build)
 		{
 			Engine.RegisterScene(index, name, build);
 			Engine.LoadScene(index);
