@@ -636,8 +636,8 @@ namespace GameTests
 			water.transform.position = new Vector3(0, y, 0);
 		}
 
-		[Fact]
-		public void Rocket_UnderWaterItBlows_CloserHurtsMore_ThePlayerTakesATenth()
+		/// <summary>The player between two AI cars 30 units to each side, with water above them.</summary>
+		Car CarsOverWater(out Car ai1, out Car ai2)
 		{
 			Car player = Flat(1, c =>
 			{
@@ -645,8 +645,16 @@ namespace GameTests
 				Place(3, "AI2", false, new Vector3(-30, 0.5f, 0), Quaternion.identity);
 				Water(3);
 			});
-			Car ai1 = GameObject.Find("AI1").GetComponent<Car>(), ai2 = GameObject.Find("AI2").GetComponent<Car>();
+			ai1 = GameObject.Find("AI1").GetComponent<Car>();
+			ai2 = GameObject.Find("AI2").GetComponent<Car>();
 			Frames(1);
+			return player;
+		}
+
+		[Fact]
+		public void Rocket_UnderWaterItBlows_CloserHurtsMore_ThePlayerTakesATenth()
+		{
+			Car player = CarsOverWater(out Car ai1, out Car ai2);
 			Rocket rocket = Launch(player, ai1.rb.position + new Vector3(1, 0, 0));
 			Assert.Equal(1, Count("Detonator(Clone)"));
 			Assert.Equal(2, Count("Splash(Clone)"));
@@ -662,14 +670,7 @@ namespace GameTests
 		[Fact]
 		public void Rocket_OnlineBlastFallsOffPastFour_SparesTeammatesAndTheNewlyRespawned()
 		{
-			Car player = Flat(1, c =>
-			{
-				Place(2, "AI1", false, new Vector3(30, 0.5f, 0), Quaternion.identity);
-				Place(3, "AI2", false, new Vector3(-30, 0.5f, 0), Quaternion.identity);
-				Water(3);
-			});
-			Car ai1 = GameObject.Find("AI1").GetComponent<Car>(), ai2 = GameObject.Find("AI2").GetComponent<Car>();
-			Frames(1);
+			Car player = CarsOverWater(out Car ai1, out Car ai2);
 			Game.multiplayerMode = "race";   // damage goes out through NetCar.doDamage
 			Launch(player, ai1.rb.position + new Vector3(8, 0, 0));
 			Near(2f, ai1.damageICaused);                     // -4 / (8 x 0.25)
