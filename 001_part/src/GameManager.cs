@@ -193,9 +193,7 @@ public class GameManager : MonoBehaviour {
 		if (www.error==null && int.TryParse(www.text, out total)) {
 			phpLogin.honorPoints=total;
 		} else {
-			// Not saved on the server: the points still count for this session.
 			print("addMyHonorPoints: playerUpdate failed: "+www.error+":"+www.text);
-			phpLogin.honorPoints+=points;
 		}
 		www.Dispose();
 		print("honorPoints="+phpLogin.honorPoints);
