@@ -30,8 +30,7 @@ static class Program
 				// A key goes down on the next frame and up on the one after: 2 frames. It is also the
 				// GUI's key event of that frame (Return types '\n').
 				case "key":
-					Engine.PressKey(rest);
-					KeyCode k = ToKeyCode(rest);
+					KeyCode k = Engine.PressKey(rest);
 					if (k != KeyCode.None) GUI.QueueKey(k, k == KeyCode.Return ? '\n' : rest.Length == 1 ? rest[0] : '\0');
 					Run(2);
 					break;
@@ -106,13 +105,6 @@ static class Program
 	{
 		int n;
 		return int.TryParse(s, out n) && n > 0 ? n : fallback;
-	}
-
-	static KeyCode ToKeyCode(string name)
-	{
-		if (name.Equals("return", StringComparison.OrdinalIgnoreCase) || name.Equals("enter", StringComparison.OrdinalIgnoreCase)) return KeyCode.Return;
-		KeyCode k;
-		return Enum.TryParse(name, true, out k) && !int.TryParse(name, out _) ? k : KeyCode.None;
 	}
 
 	static void Mouse(string name, Action<GameObject> send)

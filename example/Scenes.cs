@@ -164,7 +164,7 @@ public static class Scenes
 		}
 	}
 
-	static Car PlaceCar(int num, string name, bool isPlayer, Vector3 position, Quaternion rotation)
+	public static Car PlaceCar(int num, string name, bool isPlayer, Vector3 position, Quaternion rotation)
 	{
 		GameObject g = (GameObject)Object.Instantiate(CarPrefab(num), position, rotation);
 		g.name = name;
@@ -335,7 +335,7 @@ public static class Scenes
 		return g;
 	}
 
-	static GameObject Child(GameObject parent, string name, Vector3 localPosition)
+	public static GameObject Child(GameObject parent, string name, Vector3 localPosition)
 	{
 		GameObject g = new GameObject(name);
 		g.transform.parent = parent.transform;

@@ -88,17 +88,15 @@ public class Game : MonoBehaviour {
 
 	private int trackNum;
 	private int lap = 1;
-	private List<string> informTxt = new List<string>();
-	private List<float> informEnd = new List<float>();
-	private List<Color> informClr = new List<Color>();
+	private struct InformMsg { public string text; public float end; public Color clr; }
+	private List<InformMsg> informs = new List<InformMsg>();
 	private string dmgTxt = "";
 	private Vector3 dmgPos;
 	private float dmgEnd;
 
 
 	void Awake() {
-		trackNum = PlayerPrefs.GetInt("trackNum");
-		if (trackNum == 0) trackNum = Application.loadedLevel - offsetLevelNum;
+		trackNum = Application.loadedLevel - offsetLevelNum;
 		paths = new Paths(trackNum);
 		unlockLevel = PlayerPrefs.GetInt("unlockLevel");
 
@@ -146,12 +144,8 @@ public class Game : MonoBehaviour {
 		if (mode == "race" || mode == "finish") elapsedTime += Time.deltaTime;
 		if (mode == "race") clockTxt.text = getClockTxt((float)elapsedTime, true);
 
-		for (int i = informTxt.Count - 1; i >= 0; i--) {
-			if (Time.time > informEnd[i]) {
-				informTxt.RemoveAt(i);
-				informEnd.RemoveAt(i);
-				informClr.RemoveAt(i);
-			}
+		for (int i = informs.Count - 1; i >= 0; i--) {
+			if (Time.time > informs[i].end) informs.RemoveAt(i);
 		}
 	}
 
@@ -160,9 +154,9 @@ public class Game : MonoBehaviour {
 
 		GUILayout.BeginArea(new Rect(Screen.width/2-200, 40, 400, 200));
 		GUILayout.BeginVertical();
-		for (int i = 0; i < informTxt.Count; i++) {
-			GUI.color = informClr[i];
-			GUILayout.Label(informTxt[i]);
+		for (int i = 0; i < informs.Count; i++) {
+			GUI.color = informs[i].clr;
+			GUILayout.Label(informs[i].text);
 		}
 		GUI.color = Color.white;
 		GUILayout.EndVertical();
@@ -223,23 +217,20 @@ public class Game : MonoBehaviour {
 
 
 	public void inform(string msg, float secs = 3) {
+		addInform(msg, secs, Color.white);
+	}
+
+	void addInform(string msg, float secs, Color clr) {
 		lastInformMsg = msg;
-		informTxt.Add(msg);
-		informEnd.Add(Time.time+secs);
-		informClr.Add(Color.white);
-		if (informTxt.Count > 4) {
-			informTxt.RemoveAt(0);
-			informEnd.RemoveAt(0);
-			informClr.RemoveAt(0);
-		}
+		informs.Add(new InformMsg { text = msg, end = Time.time+secs, clr = clr });
+		if (informs.Count > 4) informs.RemoveAt(0);
 	}
 
 	/// <summary>
 	/// A coloured message; once it is gone the same text may be shown again.
 	/// </summary>
 	public IEnumerator inform(string msg, float secs, Color clr) {
-		inform(msg, secs);
-		informClr[informClr.Count-1] = clr;
+		addInform(msg, secs, clr);
 		yield return new WaitForSeconds(secs);
 		if (lastInformMsg == msg) lastInformMsg = "";
 	}
@@ -302,7 +293,6 @@ public class Game : MonoBehaviour {
 		StartCoroutine(setMode("flagCaptured"));
 		foreach (Flag f in FindObjectsOfType(typeof(Flag))) {
 			if (f.attachedToBase) continue;
-			if (f.ownerCar != null) f.ownerCar.flagAttached = null;
 			f.reset();
 		}
 		Invoke("resetRound", 5);
@@ -313,10 +303,7 @@ public class Game : MonoBehaviour {
 	/// a finished battle the team scores and the battle clock start over too.
 	/// </summary>
 	public void resetRound() {
-		foreach (Flag f in FindObjectsOfType(typeof(Flag))) {
-			if (f.ownerCar != null) f.ownerCar.flagAttached = null;
-			f.reset();
-		}
+		foreach (Flag f in FindObjectsOfType(typeof(Flag))) f.reset();
 		if (player != null) {
 			if (mode == "resetBattle") {
 				player.gameObject.SendMessage("resetBattleStats");

@@ -64,12 +64,6 @@ public class GameManager : MonoBehaviour {
 		Application.LoadLevel("Splash");
 	}
 
-	// Hosting a room name already in use fails the same way.
-	void OnPhotonCreateRoomFailed() {
-		print("GameManager:OnPhotonCreateRoomFailed - back to Splash");
-		Application.LoadLevel("Splash");
-	}
-
 	void OnLeftRoom() {
 		print("GameManager:OnLeftRoom - back to Splash");
 		Application.LoadLevel("Splash");

@@ -19,7 +19,7 @@ public class Stoplight : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Red at 0 s, red at 1 s, green at 2 s; ends at 3 s.
+	/// Red at 0 s, red at 1 s, green at 2 s; ends at green.
 	/// </summary>
 	public IEnumerator startCountdown() {
 		isActive=true;
@@ -28,7 +28,6 @@ public class Stoplight : MonoBehaviour {
 		setLight("red", Color.red);
 		yield return new WaitForSeconds(1);
 		setLight("green", new Color(0,1,0));
-		yield return new WaitForSeconds(1);
 	}
 
 	void setLight(string state, Color clr) {

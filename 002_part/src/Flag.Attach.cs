@@ -45,6 +45,7 @@ public partial class Flag : MonoBehaviour
     public virtual void drop()
     {
         if ((bool)ownerCar && (bool)g && (bool)g.player) { g.player.gameObject.SendMessage("removeFlagOwner", gameObject.name.Replace("flag-", "")); }
+        if ((bool)ownerCar) { ownerCar.flagAttached = null; }
         ownerCar = null;
         tf.position = startTrans.position;
         tf.rotation = startTrans.rotation;

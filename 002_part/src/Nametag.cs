@@ -11,6 +11,11 @@ using UnityEngine;
 	[HideInInspector] public string team = "";
 	private float hideTime = 0;
 	
+	public void Start(){
+		Car car = (Car)transform.root.GetComponent(typeof(Car));
+		if(car != null && car.isEnemy) renderer.enabled = false;
+	}
+	
 	public void assignTeam(string teamName){
 		team = teamName;
 		if(teamName == "red") renderer.material.color = Color.red;

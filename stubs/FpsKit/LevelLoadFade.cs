@@ -11,24 +11,14 @@ public class LevelLoadFade : MonoBehaviour
 
 	IEnumerator Fade(Color color, float time, bool fadeIn)
 	{
-		GUITexture tex = GetComponent<GUITexture>();
-		if (tex == null)
-			tex = gameObject.AddComponent<GUITexture>();
 		// GUITexture positions are in viewport space: centred with scale 1 covers the screen.
 		transform.position = new Vector3(0.5f, 0.5f, 1000f);
 		transform.localScale = Vector3.one;
-		float t = 0f;
-		while (t < time)
-		{
-			color.a = fadeIn ? 1f - t / time : t / time;
-			tex.color = color;
-			yield return null;
-			t += Time.deltaTime;
-		}
-		color.a = fadeIn ? 0f : 1f;
-		tex.color = color;
+		// The load and the removal both happen at the end of the frame the fade ends in.
+		IEnumerator fade = PainFade.Fade(this, color, time, fadeIn ? 1f : 0f, fadeIn ? 0f : 1f);
+		while (fade.MoveNext())
+			yield return fade.Current;
 		if (!fadeIn)
 			Application.LoadLevel(Application.loadedLevel);
-		Destroy(gameObject);
 	}
 }

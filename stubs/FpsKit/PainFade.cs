@@ -6,25 +6,25 @@ public class PainFade : MonoBehaviour
 {
 	public void FadeIn(Color color, float time)
 	{
-		StartCoroutine(Fade(color, time));
+		StartCoroutine(Fade(this, color, time, color.a, 0f));
 	}
 
-	IEnumerator Fade(Color color, float time)
+	// Steps the alpha of the owner's GUITexture from one value to another over the time, then removes the owner's object.
+	internal static IEnumerator Fade(MonoBehaviour owner, Color color, float time, float from, float to)
 	{
-		GUITexture tex = GetComponent<GUITexture>();
+		GUITexture tex = owner.GetComponent<GUITexture>();
 		if (tex == null)
-			tex = gameObject.AddComponent<GUITexture>();
-		float startAlpha = color.a;
+			tex = owner.gameObject.AddComponent<GUITexture>();
 		float t = 0f;
 		while (t < time)
 		{
-			color.a = startAlpha * (1f - t / time);
+			color.a = from + (to - from) * (t / time);
 			tex.color = color;
 			yield return null;
 			t += Time.deltaTime;
 		}
-		color.a = 0f;
+		color.a = to;
 		tex.color = color;
-		Destroy(gameObject);
+		Destroy(owner.gameObject);
 	}
 }

@@ -34,7 +34,7 @@ public static class PhotonNetwork
 		views.Clear();
 		replies = new List<Action>();
 		peer = new NetworkingPeer();
-		localPlayer = new PhotonPlayer(true, -1);
+		localPlayer = new PhotonPlayer(-1);
 		currentRoom = null;
 		state = ConnectionState.Disconnected;
 		ticks = 0;
@@ -103,11 +103,6 @@ public static class PhotonNetwork
 		Room created = new Room(name, isVisible, isOpen, customRoomProperties, propsToListInLobby);
 		Reply(delegate
 		{
-			if (rooms.ContainsKey(name))
-			{
-				Broadcast("OnPhotonCreateRoomFailed", null);
-				return;
-			}
 			rooms[name] = created;
 			Enter(created);
 			Broadcast("OnCreatedRoom", null);
@@ -145,6 +140,7 @@ public static class PhotonNetwork
 		{
 			if (currentRoom != left) return;
 			left.players.Remove(localPlayer);
+			if (left.players.Count == 0) rooms.Remove(left.name);
 			if (left.master == localPlayer) left.master = null;
 			currentRoom = null;
 			localPlayer.ID = -1;
@@ -295,10 +291,7 @@ public static class PhotonNetwork
 				ParameterInfo[] ps = mi.GetParameters();
 				withInfo = ps.Length == args.Length + 1 && ps[args.Length].ParameterType == typeof(PhotonMessageInfo);
 				if (ps.Length != args.Length && !withInfo) continue;
-				bool fits = true;
-				for (int i = 0; i < args.Length; i++)
-					if (args[i] == null ? ps[i].ParameterType.IsValueType : !ps[i].ParameterType.IsInstanceOfType(args[i])) fits = false;
-				if (fits) return mi;
+				if (Engine.ArgsFit(mi, args)) return mi;
 			}
 		}
 		withInfo = false;

@@ -12,11 +12,9 @@ public class PhotonPlayer
 	public int ID { get; internal set; }
 	public string name { get; internal set; }
 	public readonly Hashtable customProperties = new Hashtable();
-	public readonly bool isLocal;
 
-	internal PhotonPlayer(bool isLocal, int id)
+	internal PhotonPlayer(int id)
 	{
-		this.isLocal = isLocal;
 		ID = id;
 		name = string.Empty;
 	}

@@ -1,5 +1,4 @@
 // Stand-in for the networking SDK (classic PUN): the view component and the script base class.
-using System.Runtime.CompilerServices;
 using UnityEngine;
 
 namespace Photon
@@ -18,17 +17,12 @@ public class PhotonView : MonoBehaviour
 	int id;
 	PhotonPlayer ownerPlayer;
 	bool assigned;
-	// Made with this view; a copy made by Object.Instantiate takes its original's box instead.
-	StrongBox<PhotonView> madeAs;
+	// Made by Object.Instantiate from another view.
+	internal bool isCopy;
 
-	public PhotonView()
+	protected override void OnCopied()
 	{
-		madeAs = new StrongBox<PhotonView>(this);
-	}
-
-	internal bool isCopy
-	{
-		get { return madeAs.Value != this; }
+		isCopy = true;
 	}
 
 	// The id and owner are settled on first use (Awake, or an earlier Awake of a script beside it):

@@ -17,7 +17,7 @@ namespace UnityEngine
 		public string tag { get { return go.tag; } set { go.tag = value; } }
 
 		// Called on a fresh copy made by Instantiate, after its fields were copied.
-		internal virtual void OnCopied() { }
+		protected internal virtual void OnCopied() { }
 
 		public Component GetComponent(Type type) { return go.GetComponent(type); }
 		public T GetComponent<T>() where T : Component { return go.GetComponent<T>(); }
@@ -43,7 +43,6 @@ namespace UnityEngine
 
 		public void SendMessage(string methodName) { go.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
-		public void SendMessage(string methodName, object value, SendMessageOptions options) { go.SendMessage(methodName, value, options); }
 		public void SendMessageUpwards(string methodName, SendMessageOptions options) { Engine.Send(go, methodName, null, true, options); }
 	}
 

@@ -391,11 +391,12 @@ namespace UnityEngine
 			return found;
 		}
 
-		static bool Fits(MethodInfo m, object[] args)
+		// Whether the arguments fit the method's leading parameters (a method without parameters takes any).
+		public static bool ArgsFit(MethodInfo m, object[] args)
 		{
 			ParameterInfo[] ps = m.GetParameters();
 			if (ps.Length == 0) return true;
-			for (int i = 0; i < ps.Length; i++)
+			for (int i = 0; i < args.Length; i++)
 			{
 				Type pt = ps[i].ParameterType;
 				if (args[i] == null ? pt.IsValueType : !pt.IsInstanceOfType(args[i])) return false;
@@ -412,7 +413,7 @@ namespace UnityEngine
 			if (args == null) args = new object[0];
 			foreach (MethodInfo m in Candidates(mb.GetType(), method, args.Length))
 			{
-				if (!Fits(m, args)) continue;
+				if (!ArgsFit(m, args)) continue;
 				object r = null;
 				try { r = m.Invoke(mb, BindingFlags.DoNotWrapExceptions, null, m.GetParameters().Length == 0 ? null : args, null); }
 				catch (Exception e) { LogException(e); return true; }
@@ -489,7 +490,7 @@ namespace UnityEngine
 			routines.RemoveAll(r => r.done);
 		}
 
-		internal static void StopCoroutinesBelow(GameObject g)
+		internal static void StopInactiveCoroutines()
 		{
 			foreach (Coroutine co in routines)
 				if (!co.owner.destroyed && !co.owner.go.activeInHierarchy) co.done = true;
@@ -511,7 +512,7 @@ namespace UnityEngine
 		}
 
 		// ---- input host ----
-		public static void PressKey(string keyOrKeyCodeName) { Input.Press(keyOrKeyCodeName, 1); }
+		public static KeyCode PressKey(string keyOrKeyCodeName) { return Input.Press(keyOrKeyCodeName, 1); }
 		public static void HoldKey(string key, int frames) { Input.Press(key, frames); }
 		public static void SetMouse(Vector3 pos) { Input.SetMouse(pos); }
 		public static void MouseButton(int button, bool down) { Input.SetButton(button, down); }

@@ -51,7 +51,7 @@ namespace UnityEngine
 			if (activeSelfValue == value) return;
 			activeSelfValue = value;
 			if (value) Engine.AwakePending(this);
-			else Engine.StopCoroutinesBelow(this);
+			else Engine.StopInactiveCoroutines();
 		}
 
 		// ---- components ----

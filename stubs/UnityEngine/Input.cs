@@ -45,12 +45,13 @@ namespace UnityEngine
 		}
 
 		// ---- host side ----
-		internal static void Press(string key, int frames)
+		internal static KeyCode Press(string key, int frames)
 		{
 			KeyCode k = ToKeyCode(key);
-			if (k == KeyCode.None) { Engine.Log("Engine: unknown key '" + key + "'."); return; }
+			if (k == KeyCode.None) { Engine.Log("Engine: unknown key '" + key + "'."); return k; }
 			int f;
 			queued[k] = Math.Max(Math.Max(1, frames), queued.TryGetValue(k, out f) ? f : 0);
+			return k;
 		}
 
 		internal static void SetMouse(Vector3 pos) { mouseQueued = pos; }

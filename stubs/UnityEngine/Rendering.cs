@@ -61,7 +61,7 @@ namespace UnityEngine
 			set { if (mats.Length == 0) mats = new Material[1]; mats[0] = value; instanced = false; }
 		}
 
-		internal override void OnCopied() { instanced = false; }
+		protected internal override void OnCopied() { instanced = false; }
 	}
 
 	public class MeshRenderer : Renderer { }
@@ -161,7 +161,7 @@ namespace UnityEngine
 		public string text = "";
 		Material mat;
 		public Material material { get { if (mat == null) mat = new Material("Font Material"); return mat; } }
-		internal override void OnCopied() { if (mat != null) mat = (Material)mat.CloneAsset(); }
+		protected internal override void OnCopied() { if (mat != null) mat = (Material)mat.CloneAsset(); }
 	}
 
 	public class GUITexture : Behaviour

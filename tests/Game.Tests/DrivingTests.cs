@@ -17,13 +17,7 @@ namespace GameTests
 		/// <summary>A car from prefab num placed as the player's or an AI car, as the track scene places them.</summary>
 		protected static Car Place(int num, string name, bool player, Vector3 position, Quaternion rotation)
 		{
-			GameObject o = (GameObject)Object.Instantiate(Scenes.CarPrefab(num), position, rotation);
-			o.name = name;
-			o.tag = player ? "Player" : "enemy";
-			Car car = o.GetComponent<Car>();
-			car.isPlayer = player;
-			car.isEnemy = !player;
-			return car;
+			return Scenes.PlaceCar(num, name, player, position, rotation);
 		}
 
 		/// <summary>Game, the chase camera, CamPan1..3 and flat ground whose top is at ground.y.</summary>
@@ -93,10 +87,7 @@ namespace GameTests
 
 		protected static Transform Child(Transform parent, string name, Vector3 localPosition)
 		{
-			Transform t = new GameObject(name).transform;
-			t.parent = parent;
-			t.localPosition = localPosition;
-			return t;
+			return Scenes.Child(parent.gameObject, name, localPosition).transform;
 		}
 
 		protected static object Private(object o, string field)

@@ -469,7 +469,7 @@ namespace GameTests
 			PhotonNetwork.LeaveRoom();
 			Frames(1);
 			Assert.False(chat.enabled);
-			PhotonNetwork.JoinRoom("race");
+			PhotonNetwork.CreateRoom("race", true, true, 8, null, null);
 			Frames(1);
 			Assert.True(chat.enabled);
 		}

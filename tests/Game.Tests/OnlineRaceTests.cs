@@ -241,15 +241,6 @@ namespace GameTests
 			Frames(1);
 			Assert.Equal("Splash", Application.loadedLevelName);
 			Assert.True(Logged("GameManager:OnPhotonJoinRoomFailed"));
-
-			Race("race");
-			Assert.Equal("race", PhotonNetwork.room.name);
-			gm.startLeaveRoom();
-			Frames(2);
-			Race("race");                 // the name is taken
-			Frames(1);
-			Assert.Equal("Splash", Application.loadedLevelName);
-			Assert.Null(PhotonNetwork.room);
 		}
 
 		// ---- 13. Network car ----
