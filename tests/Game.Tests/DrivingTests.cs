@@ -112,6 +112,15 @@ namespace GameTests
 		protected static int Count(string name) { int n = 0; foreach (GameObject x in Engine.SceneObjects) if (x.name == name) n++; return n; }
 
 		protected static bool Shows(string text) { return GUI.ScreenText().Contains(text); }
+
+		/// <summary>The example's Medieval track with the network off, one frame in.</summary>
+		protected static void OfflineMedieval()
+		{
+			Game.dbNetOff = true;
+			Scenes.RegisterAll();
+			Engine.LoadScene(Scenes.MedievalIndex);
+			Frames(1);
+		}
 	}
 
 	public class DrivingTests : TrackScene
@@ -121,10 +130,7 @@ namespace GameTests
 		[Fact]
 		public void SinglePlayerRace_PanCountdownRaceAndFinish_UnlocksTheNextTrack()
 		{
-			Game.dbNetOff = true;
-			Scenes.RegisterAll();
-			Engine.LoadScene(Scenes.MedievalIndex);
-			Frames(1);
+			OfflineMedieval();
 			Assert.Equal("pan", g.mode);
 			Assert.True(Logged("CamPan:"));
 			Stoplight lights = (Stoplight)Object.FindObjectOfType(typeof(Stoplight));

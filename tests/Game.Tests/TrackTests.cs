@@ -13,10 +13,7 @@ namespace GameTests
 		[Fact]
 		public void FinishBox_EffectsOffAtTheStart_OnWithTheSoundAtTheFinish()
 		{
-			Game.dbNetOff = true;
-			Scenes.RegisterAll();
-			Engine.LoadScene(Scenes.MedievalIndex);
-			Frames(1);
+			OfflineMedieval();
 			FinishBox box = (FinishBox)Object.FindObjectOfType(typeof(FinishBox));
 			GameObject[] effects = { box.ps1, box.ps2, box.ps3, box.ps4, box.ps5 };
 			Assert.All(effects, e => Assert.False(e.activeSelf));
