@@ -62,9 +62,9 @@ namespace GameTests
 					{
 						string body = new StreamReader(ctx.Request.InputStream).ReadToEnd();
 						string path = ctx.Request.Url.AbsolutePath;
-						lock (sent) sent.Add(path.Substring(path.LastIndexOf('/') + 1) + "?" + body);
 						HttpResponseMessage r = client.PostAsync("http://127.0.0.1:" + serverPort + path,
 							new StringContent(body, Encoding.UTF8, "application/x-www-form-urlencoded")).Result;
+						lock (sent) sent.Add(path.Substring(path.LastIndexOf('/') + 1) + "?" + body);
 						byte[] answer = r.Content.ReadAsByteArrayAsync().Result;
 						ctx.Response.StatusCode = (int)r.StatusCode;
 						ctx.Response.OutputStream.Write(answer, 0, answer.Length);
@@ -74,7 +74,7 @@ namespace GameTests
 				}
 		}
 
-		/// <summary>The url-encoded forms posted to that endpoint so far.</summary>
+		/// <summary>The url-encoded forms posted to that endpoint and answered by the server so far.</summary>
 		public List<string> Sent(string endpoint)
 		{
 			lock (sent) return sent.Where(s => s.StartsWith(endpoint + "?")).Select(s => s.Substring(endpoint.Length + 1)).ToList();
@@ -409,17 +409,21 @@ namespace GameTests
 				GUI.QueueText("ChatField", "hi Idiot~");
 				GUI.QueueKey(KeyCode.Return, '\n');
 				Frames(1);
-				Assert.True(Online.Until(() => ChatBraretia.messagesTxt != ""));
+				// Sent, cleared, and shown by the poll that follows (or by a regular one, if it comes first).
+				Assert.True(Online.Until(() => ChatBraretia.messagesTxt != "" && ChatBraretia.myMessagesTxt == ""));
 				Assert.Equal("\n\n[0] [alice] hi --", ChatBraretia.messagesTxt);
-				Assert.Equal("", ChatBraretia.myMessagesTxt);
-				Assert.Contains("callback=sendLobbyChat", web.Sent("callback2.php")[1]);
+				Assert.Contains(web.Sent("callback2.php"), s => s.Contains("callback=sendLobbyChat"));
 				Frames(1);
 				Assert.True(Shown("label: \n\n[0] [alice] hi --"));
 				Assert.True(Shown("field[ChatField]: "));
 
-				// Another player's line shows at the next poll, 10 s after the first.
+				// Another player's line shows at the next poll, every 10 s from the first; it is posted once
+				// the polls so far (and the one after sending) are answered.
+				Assert.True(Online.Until(() => web.Sent("callback2.php").Count(s => s.Contains("getLobbyChat"))
+					== Mathf.FloorToInt(Time.time / 10) + 2));
+				float nextPoll = Mathf.CeilToInt(Time.time / 10) * 10f;
 				web.Post("callback2.php", "callback=sendLobbyChat&myMessagesTxt=~[4] [bob] yo");
-				while (Time.time < 9.9f) Frames(1);
+				while (Time.time < nextPoll - 0.1f) Frames(1);
 				Assert.Equal("\n\n[0] [alice] hi --", ChatBraretia.messagesTxt);
 				Assert.True(Online.Until(() => ChatBraretia.messagesTxt.EndsWith("[bob] yo"), 400));
 				Assert.Equal("\n\n[0] [alice] hi --\n\n[4] [bob] yo", ChatBraretia.messagesTxt);
