@@ -138,8 +138,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
 		public static GameObject FindGameObjectWithTag(string tag)
 		{
 			foreach (GameObject g in Engine.SceneObjects) if (g.tag == tag && g.activeInHierarchy) return g;
