@@ -545,16 +545,18 @@ namespace GameTests
 		// ---- 18. guns and rockets ----
 
 		/// <summary>Holds Z for that many frames; the times of the shots (muzzle blasts parented to the gun).</summary>
-		static List<float> Shots(Car car, int frames)
+		// The shot times while Z (or, with mouse aim, the left button) is held for that many frames.
+		static List<float> Shots(Car car, int frames, bool mouse = false)
 		{
 			List<float> times = new List<float>();
-			Engine.HoldKey("z", frames);
+			if (mouse) Engine.MouseButton(0, true); else Engine.HoldKey("z", frames);
 			for (int i = 0; i < frames; i++)
 			{
 				int before = car.gun.transform.childCount;
 				Frames(1);
 				if (car.gun.transform.childCount > before) times.Add(Time.time);
 			}
+			if (mouse) Engine.MouseButton(0, false);
 			Frames(2);
 			return times;
 		}
@@ -580,6 +582,18 @@ namespace GameTests
 			Near(200f, rocket.rigidbody.velocity.magnitude, 0.01f);
 			Assert.True(rocket.rigidbody.velocity.z > 199, "flies along the gun");
 			Assert.Equal(rocket.snd_Launch, rocket.GetComponent<AudioSource>().lastPlayed);
+		}
+
+		[Fact]
+		public void Gun_WithMouseAimTheLeftButtonFiresTowardTheCursor()
+		{
+			Car car = Flat();
+			car.gun_rocket_fireRate = 30;
+			Until("race");
+			Engine.SetMouse(new Vector3(Screen.width, Screen.height / 2, 0));   // right edge, mid height
+			Assert.Equal(2, Shots(car, 31, mouse: true).Count);   // at the press and half a second on
+			Rocket rocket = (Rocket)Object.FindObjectOfType(typeof(Rocket));
+			Assert.True(rocket.rigidbody.velocity.x > 0, "flies to the right of the car");
 		}
 
 		[Fact]
