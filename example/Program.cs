@@ -109,8 +109,7 @@ static class Program
 
 	static void Mouse(string name, Action<GameObject> send)
 	{
-		GameObject target = null;
-		foreach (GameObject g in Engine.SceneObjects) if (g.name == name) { target = g; break; }
+		GameObject target = GameObject.Find(name);
 		if (target == null) { Console.WriteLine("no object named '" + name + "' in the scene"); return; }
 		send(target);
 		Run(2);
