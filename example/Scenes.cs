@@ -105,13 +105,6 @@ public static class Scenes
 		game.targetAim = Tex("targetAim", 32, 32);
 		game.clockTxt = new GameObject("clock").AddComponent<GUIText>();
 
-		GameObject cam = new GameObject("Main Camera");
-		cam.tag = "MainCamera";
-		cam.transform.position = start + new Vector3(0, 10, 0) - ahead * 15;
-		cam.AddComponent<Camera>();
-		cam.AddComponent<CarCam>();
-		cam.AddComponent<MainMenu>();
-
 		GameObject ground = new GameObject("Ground");
 		ground.transform.position = start + ahead * 100 + new Vector3(0, -5 - 2, 0);
 		ground.AddComponent<BoxCollider>().size = new Vector3(600, 10, 600);
@@ -150,6 +143,7 @@ public static class Scenes
 		photon.transform.position = start;
 		photon.AddComponent<PhotonView>();
 		photon.AddComponent<ChatBraretia>();
+		if (!Game.dbNetOff) photon.AddComponent<CheckMasterClient>();
 		GameManagerRace manager = photon.AddComponent<GameManagerRace>();
 		manager.playerPrefabs = new GameObject[CarCount];
 		for (int i = 0; i < CarCount; i++) manager.playerPrefabs[i] = CarPrefab(i + 1);
@@ -162,6 +156,15 @@ public static class Scenes
 			for (int i = 1; i <= 3; i++)
 				PlaceCar(1 + i, "AI" + i, false, grid + right * (i % 2 == 1 ? -8 * ((i + 1) / 2) : 8 * (i / 2)) + ahead * 6, heading);
 		}
+
+		// The camera's scripts start after the cars' (the scene's script order): the player's car
+		// moves the camera to itself, then CarCam's pan puts it at CamPan1.
+		GameObject cam = new GameObject("Main Camera");
+		cam.tag = "MainCamera";
+		cam.transform.position = start + new Vector3(0, 10, 0) - ahead * 15;
+		cam.AddComponent<Camera>();
+		cam.AddComponent<CarCam>();
+		cam.AddComponent<MainMenu>();
 	}
 
 	public static Car PlaceCar(int num, string name, bool isPlayer, Vector3 position, Quaternion rotation)

@@ -130,7 +130,8 @@ public class Game : MonoBehaviour {
 			if (c != null) c.setID(i);
 		}
 
-		yield return new WaitForSeconds(5);
+		// The intro pan lasts through every CamPan view, each held 6 s by CarCam.
+		yield return new WaitForSeconds(cam != null ? cam.totalPans * 6 : 5);
 
 		StartCoroutine(setMode("countdown"));
 		Stoplight stoplight = FindObjectOfType(typeof(Stoplight)) as Stoplight;

@@ -159,7 +159,7 @@ public class GameManagerRace : GameManager {
 	/// <summary>
 	/// Spawns local bots until 5 objects tagged "enemy" exist. c starts at 1, so prefab 0 is never
 	/// used as a bot, and the lateral offset (c-3) spreads them left and right of the player, 16
-	/// units ahead and 5 up.
+	/// units ahead and 5 up. Each bot gets its own nameID and starts unranked (999).
 	/// </summary>
 	public override void startBots() {
 		int c=0;
@@ -178,6 +178,8 @@ public class GameManagerRace : GameManager {
 			thisCar.isPlayer=false;
 			thisCar.teamName="bot";
 			thisCar.gameObject.tag="enemy";
+			thisCar.nameID="bot"+c;
+			thisCar.rankWon=999;
 	
 			thisCar.nickname=thisCar.carName+" Bot";
 		}

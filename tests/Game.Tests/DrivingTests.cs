@@ -72,7 +72,7 @@ namespace GameTests
 		}
 
 		/// <summary>Runs frames until the game is in that mode (at most max).</summary>
-		protected static void Until(string mode, int max = 800)
+		protected static void Until(string mode, int max = 1200)
 		{
 			for (int i = 0; i < max && g.mode != mode; i++) Engine.RunFrames(1);
 			Assert.Equal(mode, g.mode);
@@ -132,9 +132,18 @@ namespace GameTests
 		{
 			OfflineMedieval();
 			Assert.Equal("pan", g.mode);
-			Assert.True(Logged("CamPan:"));
+			// The pan shows each CamPan view in turn before the countdown, from CamPan1 on.
+			List<int> shown = new List<int>();
+			Transform cam = Camera.main.transform;
+			for (int i = 0; i < 1200 && g.mode == "pan"; i++)
+			{
+				for (int p = 1; p <= 3; p++)
+					if (Vector3.Distance(GameObject.Find("CamPan" + p).transform.position, cam.position) < 1 && !shown.Contains(p)) shown.Add(p);
+				Frames(1);
+			}
+			Assert.Equal(new[] { 1, 2, 3 }, shown);
 			Stoplight lights = (Stoplight)Object.FindObjectOfType(typeof(Stoplight));
-			Until("countdown");
+			Assert.Equal("countdown", g.mode);
 			Assert.Equal("red", lights.lightState);
 			Until("race");
 			Assert.Equal("green", lights.lightState);

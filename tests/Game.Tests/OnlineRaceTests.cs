@@ -48,12 +48,10 @@ namespace GameTests
 
 		static bool Shown(string line) { return GUI.LastPass.Contains(line); }
 
-		// The bots, told apart: startBots copies prefabs whose views all have id 0, so all are named "0".
+		// The bots as startBots makes them, in prefab order.
 		static Car[] Bots()
 		{
-			Car[] bots = GameObject.FindGameObjectsWithTag("enemy").Select(o => o.GetComponent<Car>()).OrderBy(c => c.carName).ToArray();
-			for (int i = 0; i < bots.Length; i++) bots[i].nameID = "b" + (i + 1);
-			return bots;
+			return GameObject.FindGameObjectsWithTag("enemy").Select(o => o.GetComponent<Car>()).OrderBy(c => c.carName).ToArray();
 		}
 
 		PhotonView View { get { return g.player.GetComponent<PhotonView>(); } }
@@ -98,7 +96,8 @@ namespace GameTests
 				Assert.InRange(Time.time, 5f, 5.5f);
 				Car[] bots = Bots();
 				Assert.Equal(new[] { "Car2 Bot", "Car3 Bot", "Car4 Bot", "Car5 Bot", "Car6 Bot" }, bots.Select(b => b.nickname));
-				Assert.All(bots, b => Assert.True(b.isBot && b.isRaceBot));
+				Assert.All(bots, b => Assert.True(b.isBot && b.isRaceBot && b.rankWon == 999));
+				Assert.Equal(5, bots.Select(b => b.nameID).Distinct().Count()); // each bot under its own id
 				Assert.Equal(6, Game.totalRacers);
 				Assert.Equal("race", PhotonNetwork.room.customProperties["curMode"]);
 			}
@@ -192,8 +191,8 @@ namespace GameTests
 			PhotonNetwork.playerName = "bob";
 			ToTheStart();
 			Car[] b = Bots();
-			int[] ranks = { 3, 1, 5, 4, 999 };
-			for (int i = 0; i < b.Length; i++) { b[i].rankWon = ranks[i]; b[i].rankWonElapsedTime = ranks[i] == 999 ? 0 : 60 + ranks[i]; }
+			int[] ranks = { 3, 1, 5, 4 };   // the last bot has not finished
+			for (int i = 0; i < ranks.Length; i++) { b[i].rankWon = ranks[i]; b[i].rankWonElapsedTime = 60 + ranks[i]; }
 			b[1].xpEarned = 30;
 			b[1].killsWon = 2;
 			g.player.rankWon = 2;
@@ -307,22 +306,22 @@ namespace GameTests
 			Func<System.Action, int> gain = act => { int before = g.player.xpEarned; act(); return g.player.xpEarned - before; };
 			b[0].teamName = "";  // another racer: kills by it count as assists for the damage I did
 			b[1].damageICaused = 100;
-			Assert.Equal(16, gain(() => View.RPC("RPCnewKill", PhotonTargets.All, "b1", "b2"))); // 55 * 100 * 0.003
+			Assert.Equal(16, gain(() => View.RPC("RPCnewKill", PhotonTargets.All, b[0].nameID, b[1].nameID))); // 55 * 100 * 0.003
 			Assert.Equal(0f, b[1].damageICaused);
 			b[2].damageICaused = 50;  // 8: too little
-			Assert.Equal(0, gain(() => View.RPC("RPCnewKill", PhotonTargets.All, "b1", "b3")));
+			Assert.Equal(0, gain(() => View.RPC("RPCnewKill", PhotonTargets.All, b[0].nameID, b[2].nameID)));
 			b[3].damageICaused = 1000;
-			Assert.Equal(0, gain(() => View.RPC("RPCnewKill", PhotonTargets.All, "b2", "b4"))); // killer of team "bot"
+			Assert.Equal(0, gain(() => View.RPC("RPCnewKill", PhotonTargets.All, b[1].nameID, b[3].nameID))); // killer of team "bot"
 
 			// Another racer's car self-destructs.
 			b[3].damageICaused = 1000; // capped at the kill's 55
-			Assert.Equal(55, gain(() => View.RPC("RPCselfDestruct", PhotonTargets.All, "b4", "self-destructed")));
+			Assert.Equal(55, gain(() => View.RPC("RPCselfDestruct", PhotonTargets.All, b[3].nameID, "self-destructed")));
 			Assert.False(b[3].isActive);
 			Assert.Equal("Car5 Bot self-destructed", g.lastInformMsg);
 			b[4].damageICaused = 50;   // too little: no XP, and the car is left as it was
-			Assert.Equal(0, gain(() => View.RPC("RPCselfDestruct", PhotonTargets.All, "b5", "self-destructed")));
+			Assert.Equal(0, gain(() => View.RPC("RPCselfDestruct", PhotonTargets.All, b[4].nameID, "self-destructed")));
 			Assert.True(b[4].isActive);
-			Assert.Equal(0, gain(() => View.RPC("RPCselfDestruct", PhotonTargets.All, "b3", "self-destructed")));
+			Assert.Equal(0, gain(() => View.RPC("RPCselfDestruct", PhotonTargets.All, b[2].nameID, "self-destructed")));
 			Assert.False(b[2].isActive);
 		}
 
@@ -337,14 +336,14 @@ namespace GameTests
 			Assert.Equal(30f, b[0].damageICaused);   // counted before armor
 			Assert.Equal(30f, g.player.damageICausedSinceCapture);
 
-			View.RPC("RPCdoDamage", PhotonTargets.All, "b2", g.player.nameID, -20f, 0f);
+			View.RPC("RPCdoDamage", PhotonTargets.All, b[1].nameID, g.player.nameID, -20f, 0f);
 			Assert.Equal(80f, g.player.health);
 			View.RPC("RPCnewHealth", PhotonTargets.All, g.player.nameID, 10f); // own health is kept
 			Assert.Equal(80f, g.player.health);
-			View.RPC("RPCnewHealth", PhotonTargets.All, "b3", 40f);
+			View.RPC("RPCnewHealth", PhotonTargets.All, b[2].nameID, 40f);
 			Assert.Equal(40f, b[2].health);
 			b[3].teamName = "red";
-			View.RPC("RPCnewHealth", PhotonTargets.All, "b4", 0f);
+			View.RPC("RPCnewHealth", PhotonTargets.All, b[3].nameID, 0f);
 			Assert.False(b[3].isActive);
 			Assert.Equal(1, g.teamBlueKills);
 
@@ -373,13 +372,13 @@ namespace GameTests
 
 			// The master ranks a claimed time; one more than 3 s before its own clock takes its clock.
 			g.elapsedTime = 40;
-			View.RPC("RPCrankWon", PhotonTargets.MasterClient, "b1", 36.5);
+			View.RPC("RPCrankWon", PhotonTargets.MasterClient, b[0].nameID, 36.5);
 			Assert.Equal(12, b[0].rankWon);
 			Assert.Equal(40.0, b[0].rankWonElapsedTime);
-			View.RPC("RPCrankWon", PhotonTargets.MasterClient, "b2", 37.5);
+			View.RPC("RPCrankWon", PhotonTargets.MasterClient, b[1].nameID, 37.5);
 			Assert.Equal(37.5, b[1].rankWonElapsedTime);
 			gm.prevRankTime = 37;  // not after the previous finisher: just before it
-			View.RPC("RPCrankWon", PhotonTargets.MasterClient, "b3", 38.0);
+			View.RPC("RPCrankWon", PhotonTargets.MasterClient, b[2].nameID, 38.0);
 			Assert.Equal(36.9, b[2].rankWonElapsedTime, 6);
 			Assert.Equal(14, Game.rankCount);
 		}
