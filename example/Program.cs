@@ -12,7 +12,7 @@ static class Program
 		Scenes.RegisterAll();
 		Engine.LoadScene(Scenes.SplashIndex);
 		Run(5);
-		Console.WriteLine("Commands: frames N | key K | hold K N | hover OBJ | click OBJ | leave OBJ | button TEXT | type FIELD TEXT | screen | quit");
+		Console.WriteLine("Commands: frames N | key K | hold K N | aim OBJ | mouse B N | hover OBJ | click OBJ | leave OBJ | button TEXT | type FIELD TEXT | screen | quit");
 
 		string line;
 		while ((line = Console.ReadLine()) != null)
@@ -41,6 +41,27 @@ static class Program
 					int frames = Number(n < 0 ? "" : rest.Substring(n + 1), 1);
 					Engine.HoldKey(n < 0 ? rest : rest.Substring(0, n), frames);
 					Run(frames + 1);
+					break;
+				}
+				// The mouse moves to where the main camera sees OBJ (it takes effect on the next frame).
+				case "aim":
+				{
+					GameObject target = GameObject.Find(rest);
+					if (target == null) { Console.WriteLine("no object named '" + rest + "' in the scene"); break; }
+					Vector3 p = Camera.main.WorldToScreenPoint(target.transform.position);
+					Engine.SetMouse(p);
+					Console.WriteLine("mouse at " + p + (p.z < 0 ? " (behind the camera)" : ""));
+					break;
+				}
+				// Button B (0 left, 1 right) held for N frames, then released: N + 1 frames.
+				case "mouse":
+				{
+					int n = rest.IndexOf(' ');
+					int button = Number(n < 0 ? rest : rest.Substring(0, n), 0);
+					Engine.MouseButton(button, true);
+					Run(Number(n < 0 ? "" : rest.Substring(n + 1), 1));
+					Engine.MouseButton(button, false);
+					Run(1);
 					break;
 				}
 				// Mouse events go at once; 2 frames let a started coroutine take its first steps.
@@ -133,6 +154,8 @@ static class Program
 		Console.WriteLine("login: " + (phpLogin.logged ? "logged in as '" + PhotonNetwork.playerName + "', level " + phpLogin.curLevel + ", xp " + phpLogin.honorPoints : "not logged in")
 			+ "; room: " + (PhotonNetwork.room != null ? PhotonNetwork.room.name : "none"));
 		Console.WriteLine("audio: pause=" + AudioListener.pause + " volume=" + AudioListener.volume);
+		Camera main = Camera.main;
+		if (main != null) Console.WriteLine("camera: pos=" + main.transform.position + " fov=" + main.fieldOfView.ToString("0.0"));
 		Game g = (Game)UnityEngine.Object.FindObjectOfType(typeof(Game));
 		if (g != null)
 		{

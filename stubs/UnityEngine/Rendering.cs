@@ -125,6 +125,17 @@ namespace UnityEngine
 			Vector3 dir = transform.rotation * new Vector3(nx * tanHalf * aspect, ny * tanHalf, 1f);
 			return new Ray(transform.position, dir.normalized);
 		}
+
+		// The screen point (pixels, origin bottom left) where a world point shows; z is its depth in
+		// front of the camera.
+		public Vector3 WorldToScreenPoint(Vector3 position)
+		{
+			float tanHalf = (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+			float aspect = (float)Screen.width / Screen.height;
+			Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+			return new Vector3((local.x / (local.z * tanHalf * aspect) + 1f) * 0.5f * Screen.width,
+				(local.y / (local.z * tanHalf) + 1f) * 0.5f * Screen.height, local.z);
+		}
 	}
 
 	public static class RenderSettings
