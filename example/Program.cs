@@ -46,8 +46,8 @@ static class Program
 				// The mouse moves to where the main camera sees OBJ (it takes effect on the next frame).
 				case "aim":
 				{
-					GameObject target = GameObject.Find(rest);
-					if (target == null) { Console.WriteLine("no object named '" + rest + "' in the scene"); break; }
+					GameObject target = Named(rest);
+					if (target == null) break;
 					Vector3 p = Camera.main.WorldToScreenPoint(target.transform.position);
 					Engine.SetMouse(p);
 					Console.WriteLine("mouse at " + p + (p.z < 0 ? " (behind the camera)" : ""));
@@ -128,10 +128,18 @@ static class Program
 		return int.TryParse(s, out n) && n > 0 ? n : fallback;
 	}
 
-	static void Mouse(string name, Action<GameObject> send)
+	// The scene object of that name, or null after saying there is none.
+	static GameObject Named(string name)
 	{
 		GameObject target = GameObject.Find(name);
-		if (target == null) { Console.WriteLine("no object named '" + name + "' in the scene"); return; }
+		if (target == null) Console.WriteLine("no object named '" + name + "' in the scene");
+		return target;
+	}
+
+	static void Mouse(string name, Action<GameObject> send)
+	{
+		GameObject target = Named(name);
+		if (target == null) return;
 		send(target);
 		Run(2);
 		if (target && target.renderer != null) Console.WriteLine(State(target.transform));
