@@ -87,6 +87,7 @@ public class ChatBraretia : Photon.MonoBehaviour
         {
             print(www.error + "\n(Sorry)\n Cannot connect at this time.\nPlease try again later.");
             messagesTxt = "Cannot Connect";
+            www.Dispose();
         }
         else
         {
@@ -120,6 +121,7 @@ public class ChatBraretia : Photon.MonoBehaviour
         {
             myMessagesTxt = string.Empty;
         }
+        www.Dispose();
 
         StartCoroutine(getLobbyChat());
         yield return true;

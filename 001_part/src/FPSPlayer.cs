@@ -149,8 +149,8 @@ public class FPSPlayer : MonoBehaviour
         else
         {
             reticleColor.a = 0;
-            // The crosshair is only made invisible through alpha, not disabled. FixedUpdate
-            // rewrites the color from showAimingCrosshair every step, which can bring it back.
+            // The crosshair is only made invisible through alpha, not disabled; FixedUpdate keeps
+            // that alpha at 0 while crosshairEnabled is false.
             CrosshairGuiObjInstance.GetComponent<GUITexture>().color = reticleColor;
         }
         HealthText healthText = healthGuiObjInstance.GetComponent<HealthText>();
@@ -312,7 +312,7 @@ public class FPSPlayer : MonoBehaviour
         // Change reticle when aiming rifle and available for use
         if (WeaponBehaviorScript.showAimingCrosshair)
         {
-            reticleColor.a = 0.25f;
+            reticleColor.a = crosshairEnabled ? 0.25f : 0;
             CrosshairGuiObjInstance.GetComponent<GUITexture>().color = reticleColor;
         }
         else if (!WeaponBehaviorScript.showAimingCrosshair)

@@ -43,6 +43,7 @@ public class GameManagerRace : GameManager {
 			if (Application.loadedLevelName!="Splash") {
 				print("Load Splash!");
 				Application.LoadLevel("Splash");
+				return;
 			}
 		}
 		bgResults=bgResultsRace;
@@ -212,12 +213,12 @@ public class GameManagerRace : GameManager {
 	
 	IEnumerator startRaceCountdown() {
 		
-		// Default wait is 30 seconds, cut to 6 when fewer than 2 players are counted so a lone
+		// Default wait is 30 seconds, cut to 6 when fewer than 2 players are in the room so a lone
 		// player starts almost at once.
 		Game.totalTimeRaceCountdown=30;
 		// no count down - asap mode
-		if (PhotonNetwork.countOfPlayers<2) {
-			print ("!!! ==> totalTimeRaceCountdown=6 because PhotonNetwork.countOfPlayers=" +PhotonNetwork.countOfPlayers);
+		if (PhotonNetwork.playerList.Length<2) {
+			print ("!!! ==> totalTimeRaceCountdown=6 because PhotonNetwork.playerList.Length=" +PhotonNetwork.playerList.Length);
 			Game.totalTimeRaceCountdown=6;
 		}
 		
@@ -273,7 +274,7 @@ public class GameManagerRace : GameManager {
 			
 			// The countdown counts as done below 1 second. The master starts at once; other
 			// clients wait until curTimeLeft is below -1, about 2 seconds later.
-			if (g.curTimeLeft<1) {
+			if (g.curTimeLeft<1 && (PhotonNetwork.isMasterClient || g.curTimeLeft<-1)) {
 				print ("GameManagerRace Clock : COUNTDOWN FINISHED!");
 				print ("PhotonNetwork.time:"+PhotonNetwork.time+":"+g.startTimeRaceCountdown+":"+g.elapsedTime+":"+g.curTimeLeft+":"+Game.totalTimeRaceCountdown);
 				print ("Start Race!");

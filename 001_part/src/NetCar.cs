@@ -85,10 +85,10 @@ public class NetCar : Photon.MonoBehaviour
 		
 		print("INSTANTIATE:   Game.multiplayerMode="+Game.multiplayerMode+"   isMine:"+photonView.isMine);
 		
-		if(Game.multiplayerMode == "arena" && !photonView.isMine){ string remoteTeam = (string)photonView.owner.customProperties["teamName"]; car.assignTeam(remoteTeam);}
+		if(Game.multiplayerMode == "arena" && !photonView.isMine && photonView.owner != null){ string remoteTeam = (string)photonView.owner.customProperties["teamName"]; car.assignTeam(remoteTeam);}
 		
 		//remote player (restore their last level)
-		if(photonView.owner.customProperties["honorPoints"] != null)
+		if(photonView.owner != null && photonView.owner.customProperties["honorPoints"] != null)
 		{
 			int remoteHonorPoints = int.Parse((string)photonView.owner.customProperties["honorPoints"]);
 			car.assignLevel(remoteHonorPoints);
@@ -99,7 +99,7 @@ public class NetCar : Photon.MonoBehaviour
 		}
 
 		
-		if(photonView.owner.customProperties["login"] != null)
+		if(photonView.owner != null && photonView.owner.customProperties["login"] != null)
 		{
 			car.isAdmin = (string)photonView.owner.customProperties["login"] == "admin_user"; 
 		}
@@ -388,6 +388,9 @@ public class NetCar : Photon.MonoBehaviour
 		
 				
 		Car rankWonCar = g.getCarNamed(rankWonCarName);
+		if(rankWonCar == null){
+			return;
+		}
 		rankWonCar.rankWon = rankNum;
 		rankWonCar.rankWonElapsedTime = elapsedTime;
 	
@@ -504,14 +507,15 @@ public class NetCar : Photon.MonoBehaviour
 			if(deltaTime < 8)
 				return;
 				
-			tlfw = curTime;
-			
 		}
+		tlfw = curTime;
 		
 		
 		
 		Car flagWonCar = g.getCarNamed(winningCarName);
-
+		if(flagWonCar == null){
+			return;
+		}
 		
 		if(flagWonCar == g.player)
 		{
@@ -578,7 +582,7 @@ public class NetCar : Photon.MonoBehaviour
 		
 		Car fireCar = g.getCarNamed(carFiring_Name);
 		
-		if(fireCar != g.player && fireCar.distToCam < 900)
+		if(fireCar != null && fireCar != g.player && fireCar.distToCam < 900)
 			fireCar.gun.showFire(null, null);
 			
 	}
@@ -645,11 +649,11 @@ public class NetCar : Photon.MonoBehaviour
 			
 			if(xpEarned < 10){
 				print ("RPCselfDestruct======> You did not do enough damage to earn assist XP");
-				return;
 			}
-			
-			g.player.xpEarned += xpEarned;
-			gameManager.informKillTexture(Mathf.FloorToInt(xpEarned*Game.xpCoef), "Assist");
+			else{
+				g.player.xpEarned += xpEarned;
+				gameManager.informKillTexture(Mathf.FloorToInt(xpEarned*Game.xpCoef), "Assist");
+			}
 			
 		}
 			
@@ -738,9 +742,9 @@ public class NetCar : Photon.MonoBehaviour
 		Car c1 = g.getCarNamed(carNameKiller);
 		Car c2 = g.getCarNamed(carNameKilled);
 		
-		if(c1 == null)
+		if(c1 == null || c2 == null)
 		{
-			print ("RPCnewKill:Warning:  a car is missing! -> "+c1);
+			print ("RPCnewKill:Warning:  a car is missing! -> "+c1+":"+c2);
 			return;
 		}
 		
@@ -829,7 +833,7 @@ public class NetCar : Photon.MonoBehaviour
 				c2.damageICaused = 0;//restart counter
 				
 				if(c1NewXP < 10)
-					return;
+					c1NewXP = 0;
 			}
 			
 			g.player.xpEarned += c1NewXP;
@@ -841,7 +845,8 @@ public class NetCar : Photon.MonoBehaviour
 				killType = "Assist";
 			}
 			
-			gameManager.informKillTexture(Mathf.FloorToInt(c1NewXP*Game.xpCoef), killType);
+			if(c1NewXP > 0)
+				gameManager.informKillTexture(Mathf.FloorToInt(c1NewXP*Game.xpCoef), killType);
 			
 			c2.killedHoldingFlag = false;
 			

@@ -87,7 +87,7 @@ public class phpLogin : MonoBehaviour {
         // CONNECT ERROR
 		if (!PhotonNetwork.connected) {
 			formText = "...Connecting...";
-			PhotonNetwork.ConnectUsingSettings(Game.gameVersion);
+			if (PhotonNetwork.connectionState != ConnectionState.Connecting) PhotonNetwork.ConnectUsingSettings(Game.gameVersion);
 			return;
 		} else {
 			if (formText == "...Connecting...") showWelcome();
@@ -197,6 +197,7 @@ public class phpLogin : MonoBehaviour {
 		if (((www.error != null) || (string.Equals(www.text, "dberror")))) {
             print("www.error:" + www.error);
             formText = "Cannot Connect! (Sorry)\nEmail support at: support@games.example\nOr Play as a Guest!";
+            www.Dispose();
 		} else {
 			// LOGIN SUCCESS ------------------------------------------
 			if (readSavedPlayerData(www.text)) {
@@ -216,6 +217,7 @@ public class phpLogin : MonoBehaviour {
 					}
 					updateXPstats();
                     StartCoroutine(savePlayerCountryCode()); // Update the player country code
+					www.Dispose();
 					yield break;
 				} else {
 					formText = "PROBLEM!\nYou are already logged in!\nIf this seems to be an error, contact:\nsupport@games.example";
@@ -289,8 +291,8 @@ public class phpLogin : MonoBehaviour {
 		if (userData.Length > 1) {
 			// NICKNAME DATA
 			if ((userData[0] != null) && (userData[0].Length > 0)) {
-				if (string.IsNullOrEmpty(PlayerPrefs.GetString("nickname")) && (loggedWithIP.Length == 0)) {
-                    PlayerPrefs.SetString("nickname", formLogin);
+				if (loggedWithIP.Length == 0) {
+                    PlayerPrefs.SetString("nickname", userData[0]);
                 }
 				PhotonNetwork.playerName = PlayerPrefs.GetString("nickname");
 			}else{
@@ -354,6 +356,7 @@ public class phpLogin : MonoBehaviour {
         if (((www.error != null) || (string.Equals(www.text, "dberror"))))
         {
             Debug.Log(www.error);
+            www.Dispose();
         }
         else
         // READ SCORE DATA
@@ -463,6 +466,7 @@ public class phpLogin : MonoBehaviour {
         {
             Debug.Log("countryCode DB ERROR:" + www.error + ":" + www.text);
         }
+        www.Dispose();
         yield break;
     }
 

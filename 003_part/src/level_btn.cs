@@ -104,12 +104,11 @@ public class level_btn : MonoBehaviour { //Level Button script
                 Vector3 tmp_5;
                 loadingImg.transform.localPosition = tmp_5 = h;
             }
-            // The progress shown is for trackNum, which is still 1 here and not this button's
-            // level.
-            if (Application.GetStreamProgressForLevel(trackNum + Game.offsetLevelNum) != 1)
+            // The progress shown is for this button's level.
+            if (Application.GetStreamProgressForLevel(btnLevelNum + Game.offsetLevelNum) != 1)
             {
                 float percLoaded = (float)0;
-                percLoaded = Application.GetStreamProgressForLevel(trackNum + Game.offsetLevelNum) * 100;
+                percLoaded = Application.GetStreamProgressForLevel(btnLevelNum + Game.offsetLevelNum) * 100;
                 // Example: a progress of 0.374 shows as "37%".
                 progText.text = RuntimeServices.op_Addition(Mathf.Floor(percLoaded), "%");
             }

@@ -86,7 +86,10 @@ public class splash_btn_FullVersion : MonoBehaviour { //Splash Full Version Butt
         {
             renderer.material.mainTexture = btnTexture;
         }
-        renderer.material.color = new Color(br, br, br);
+        if (!(bool)btnTextureOV)
+        {
+            renderer.material.color = new Color(br, br, br);
+        }
     }
 
     public virtual void OnMouseUp()

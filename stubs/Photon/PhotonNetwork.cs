@@ -46,7 +46,6 @@ public static class PhotonNetwork
 	public static NetworkingPeer networkingPeer { get { return peer; } }
 	public static ConnectionState connectionState { get { return state; } }
 	public static bool connected { get { return state == ConnectionState.Connected; } }
-	public static int countOfPlayers { get { return connected ? 1 : 0; } }
 	public static PhotonPlayer player { get { return localPlayer; } }
 	public static Room room { get { return currentRoom; } }
 	public static PhotonPlayer masterClient { get { return currentRoom == null ? null : currentRoom.master; } }

@@ -138,6 +138,17 @@ namespace GameTests
 		}
 
 		[Fact]
+		public void ANonMasterClientStartsItsCarTwoSecondsAfterTheMaster()
+		{
+			Race();
+			Frames(10);
+			PhotonPlayer other = (PhotonPlayer)Activator.CreateInstance(typeof(PhotonPlayer), BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { 2 }, null);
+			typeof(Room).GetField("master", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(PhotonNetwork.room, other);
+			Assert.True(Online.Until(() => g.mode == "race", 600));
+			Assert.InRange(g.startTimeRaceCountdown + Game.totalTimeRaceCountdown - PhotonNetwork.time, -1.1, -1.0); // below -1 s left
+		}
+
+		[Fact]
 		public void FinishRanksPostsHonorPointsOnceShowsResultsAndReturnsToLobby()
 		{
 			using (Web web = new Web())
@@ -267,6 +278,11 @@ namespace GameTests
 			Assert.True(me.isPlayer && !me.isNetEnemy);
 			Assert.Equal(3, me.curLevel);   // from honorPoints 300
 			Assert.Equal(132, me.topSpeed); // 120 + 2 * 6
+
+			Car bot = OtherCar(Vector3.zero); // a car with no owner, as a bot's or the scene's
+			bot.assignLevel(300);
+			Engine.CallMethod(bot.GetComponent<NetCar>(), "OnPhotonInstantiate", new object[] { null });
+			Assert.Equal(1, bot.curLevel);    // no owner's honorPoints: level 0 xp
 		}
 
 		[Fact]
@@ -308,8 +324,10 @@ namespace GameTests
 			b[1].damageICaused = 100;
 			Assert.Equal(16, gain(() => View.RPC("RPCnewKill", PhotonTargets.All, b[0].nameID, b[1].nameID))); // 55 * 100 * 0.003
 			Assert.Equal(0f, b[1].damageICaused);
-			b[2].damageICaused = 50;  // 8: too little
+			b[2].damageICaused = 10;  // 155 (with the flag) * 10 * 0.003 = 4: too little, yet the flag holder is reset
+			b[2].killedHoldingFlag = true;
 			Assert.Equal(0, gain(() => View.RPC("RPCnewKill", PhotonTargets.All, b[0].nameID, b[2].nameID)));
+			Assert.False(b[2].killedHoldingFlag);
 			b[3].damageICaused = 1000;
 			Assert.Equal(0, gain(() => View.RPC("RPCnewKill", PhotonTargets.All, b[1].nameID, b[3].nameID))); // killer of team "bot"
 
@@ -318,9 +336,9 @@ namespace GameTests
 			Assert.Equal(55, gain(() => View.RPC("RPCselfDestruct", PhotonTargets.All, b[3].nameID, "self-destructed")));
 			Assert.False(b[3].isActive);
 			Assert.Equal("Car5 Bot self-destructed", g.lastInformMsg);
-			b[4].damageICaused = 50;   // too little: no XP, and the car is left as it was
+			b[4].damageICaused = 50;   // too little: no XP, but the car still dies
 			Assert.Equal(0, gain(() => View.RPC("RPCselfDestruct", PhotonTargets.All, b[4].nameID, "self-destructed")));
-			Assert.True(b[4].isActive);
+			Assert.False(b[4].isActive);
 			Assert.Equal(0, gain(() => View.RPC("RPCselfDestruct", PhotonTargets.All, b[2].nameID, "self-destructed")));
 			Assert.False(b[2].isActive);
 		}

@@ -183,17 +183,16 @@ namespace GameTests
 		}
 
 		[Fact]
-		public void LevelSelect_ProgressText_ShowsPercentOfTrackOneWhileStreaming()
+		public void LevelSelect_ProgressText_ShowsPercentOfTheClickedTrackWhileStreaming()
 		{
 			PlayerPrefs.SetInt("unlockLevel", 2);
-			PlayerPrefs.SetInt("trackNum", 2);
-			Track(2, "Desert");   // track 1 is not streamed yet
+			Track(1, "Medieval");   // track 2 is not streamed yet
 			level_btn[] b = LevelButtons(2);
 			Engine.Click(b[1].gameObject);
 			Frames(10);
 			Assert.Equal("0%", progText.GetComponent<GUIText>().text);
 			Frames(120);
-			Assert.Equal("Desert", Application.loadedLevelName);
+			Assert.Equal(2, PlayerPrefs.GetInt("trackNum"));
 		}
 
 		[Fact]
@@ -205,6 +204,18 @@ namespace GameTests
 			Assert.Same(beep, f.audio.lastPlayed);
 			Assert.True(Logged("Application.OpenURL: http://quadaria.example"));
 			Assert.True(Logged("Application.ExternalEval: window.open('http://quadaria.example', '_top');"));
+		}
+
+		[Fact]
+		public void FullVersion_HoverTexture_ShowsOnHoverAndExitKeepsFullBrightness()
+		{
+			splash_btn_FullVersion f = null;
+			Splash(() => { f = Button<splash_btn_FullVersion>(); f.btnTexture = normal; f.btnTextureOV = over; });
+			Engine.Hover(f.gameObject);
+			Assert.Same(over, f.renderer.material.mainTexture);
+			Engine.Leave(f.gameObject);
+			Assert.Same(normal, f.renderer.material.mainTexture);
+			Assert.Equal(new Color(1, 1, 1), f.renderer.material.color);
 		}
 
 		[Theory]
