@@ -422,9 +422,12 @@ public class Gun : MonoBehaviour
                 gravity_bool = true;
                 // The tip is pulled back to z 0 as recoil. The turret block below eases it forward
                 // again.
-                var tipPos = gunTip.transform.localPosition;
-                tipPos.z = 0;
-                gunTip.transform.localPosition = tipPos;
+                if ((bool) (Object) turret)
+                {
+                    var tipPos = gunTip.transform.localPosition;
+                    tipPos.z = 0;
+                    gunTip.transform.localPosition = tipPos;
+                }
             }
             var newFire = (GameObject) null;
             var gunName = myGun;

@@ -642,6 +642,18 @@ namespace GameTests
 			Near(0.38f, tip.localPosition.z);
 		}
 
+		[Fact]
+		public void Cannon_WithoutATurretStillFiresItsShell()
+		{
+			Car car = Gunner(30);
+			car.gun.type = "cannon";
+			Until("race");
+			Engine.PressKey("z");
+			for (int i = 0; i < 5 && car.gun.transform.childCount == 0; i++) Frames(1);
+			Assert.Equal("Fire_Cannon(Clone)", car.gun.transform.GetChild(0).name);
+			Assert.True(((Rocket)Object.FindObjectOfType(typeof(Rocket))).rigidbody.useGravity);
+		}
+
 		static Rocket Launch(Car from, Vector3 at)
 		{
 			Rocket rocket = ((GameObject)Object.Instantiate(from.gun.Rocket_motorwars, at, Quaternion.identity)).GetComponent<Rocket>();
