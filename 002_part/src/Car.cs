@@ -842,8 +842,11 @@ public class Car : MonoBehaviour
                 if (wheel != null) { wheel.collider.suspensionDistance = 0; }
             }
         }
-        rb.useGravity = true;
-        if (type == "jet") { rb.drag = 0; }
+        if ((bool)rb)
+        {
+            rb.useGravity = true;
+            if (type == "jet") { rb.drag = 0; }
+        }
         if ((bool)tf.FindChild("HeadlightL"))
         {
             tf.FindChild("HeadlightL").light.enabled = isActive;
@@ -927,8 +930,11 @@ public class Car : MonoBehaviour
         }
         // Jets stay without gravity. Drag returns to the value saved in Awake, undoing the zero
         // drag jets get on death.
-        rb.useGravity = type != "jet";
-        rb.drag = originalDrag;
+        if ((bool)rb)
+        {
+            rb.useGravity = type != "jet";
+            rb.drag = originalDrag;
+        }
         if ((bool)tf.FindChild("HeadlightL"))
         {
             tf.FindChild("HeadlightL").light.enabled = isActive;

@@ -416,6 +416,28 @@ namespace GameTests
 		}
 
 		[Fact]
+		public void Explode_ACarTypeNum0WithNoRigidbodyStillDiesAndRevives()
+		{
+			Flat(1, c =>
+			{
+				Car p = Scenes.CarPrefab(2).GetComponent<Car>();
+				p.carTypeNum = 0;
+				p.type = "walker";
+				p.frontWheels = p.rearWheels = new Transform[0];
+				Place(2, "AI1", false, new Vector3(10, 0.5f, 0), Quaternion.identity);
+			});
+			Car walker = GameObject.Find("AI1").GetComponent<Car>();
+			Until("race");
+			walker.addHealth(-100);
+			Assert.False(walker.isActive);
+			Assert.Equal(180, (int)Private(walker, "cGotoCheckpoint"));   // the respawn timer
+			Assert.Equal(1, Count("Explosion(Clone)"));
+			walker.revive();
+			Assert.True(walker.isActive);
+			Assert.Equal(100f, walker.health);
+		}
+
+		[Fact]
 		public void Water_ACarFarUnderTakesWaterDamageAndSplashes()
 		{
 			Car car = Flat(1, c =>
