@@ -20,9 +20,9 @@ public class Float : MonoBehaviour
         RaycastHit hit;
         if (Physics.Raycast(tf.position + new Vector3(0,10,0), Vector3.down, out hit, 20, mask )) {
             float yDest = hit.point.y;
-            // Force is ten times the height above the hit point, so 2 units above pushes up with
-            // 20.
-            float impF = (tf.position.y - yDest) * 10;
+            // Force is ten times the depth below the hit point, so 2 units below pushes up with
+            // 20 and 2 units above pulls down with 20.
+            float impF = (yDest - tf.position.y) * 10;
             rb.AddForce(new Vector3(0, impF, 0));
             print(impF);
         }

@@ -250,13 +250,15 @@ namespace GameTests
 		}
 
 		[Fact]
-		public void Float_LiftsTenTimesTheHeightAboveLayer19()
+		public void Float_LiftsTenTimesTheDepthBelowLayer19_PullsDownTenTimesTheHeightAbove()
 		{
-			Rigidbody rb = null;
-			Scene(2, "Test", () => rb = Hover(0, 2, 19));
+			Rigidbody under = null, above = null;
+			Scene(2, "Test", () => { under = Hover(0, -2, 19); above = Hover(10, 2, 19); });
 			Frames(1);
-			Near(20 * 0.02f, rb.velocity.y);   // force 20 on mass 1 for one step
+			Near(20 * 0.02f, under.velocity.y);   // force 20 on mass 1 for one step
+			Near(-20 * 0.02f, above.velocity.y);
 			Assert.Contains("20", log);
+			Assert.Contains("-20", log);
 		}
 
 		[Fact]
