@@ -1326,7 +1326,7 @@ public class Car : MonoBehaviour
             float healthVal = health * 0.01f;
             Vector3 pos;
             healthBarGreenTF.localScale = pos = new Vector3(healthBarGreenTF.localScale.x, healthVal, healthBarGreenTF.localScale.z);
-            float scale = healthBar.transform.localScale.z + 1f / armorCoef * 1.5f;
+            float scale = 1f / armorCoef * 1.5f;
             Vector3 pos2;
             healthBar.transform.localScale = pos2 = new Vector3(healthBar.transform.localScale.x, healthBar.transform.localScale.y, scale);
             if ((cShowHealth -= 1) == 0 && healthBar != null) { showChildren(healthBar, false); }

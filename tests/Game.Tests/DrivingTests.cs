@@ -382,7 +382,9 @@ namespace GameTests
 			Transform green = bar.Find("HealthGreen");
 			Assert.True(green.renderer.enabled);
 			Near(0.5f, green.localScale.y);
-			Frames(100);
+			Frames(20);
+			Near(1.5f, bar.localScale.z);                    // 1 / armorCoef x 1.5, each frame alike
+			Frames(80);
 			Near(51f, car.health, 0.01f);
 			Assert.False(green.renderer.enabled);           // hidden again after 40 frames
 			car.health = 99.9f;
