@@ -399,15 +399,15 @@ public class Car : MonoBehaviour
                 wheels[1] = new Wheel();
                 wheels[1].collider = (WheelCollider)tf.FindChild("Collider_rolwheel_right_01").GetComponent(typeof(WheelCollider));
                 wheels[1].wheelGraphic = tf.FindChild("rolwheel_right_01");
-                wheels[1].tireGraphic = wheels[0].wheelGraphic;
+                wheels[1].tireGraphic = wheels[1].wheelGraphic;
                 wheels[2] = new Wheel();
                 wheels[2].collider = (WheelCollider)tf.FindChild("Collider_rolwheel_left_07").GetComponent(typeof(WheelCollider));
                 wheels[2].wheelGraphic = tf.FindChild("rolwheel_left_07");
-                wheels[2].tireGraphic = wheels[0].wheelGraphic;
+                wheels[2].tireGraphic = wheels[2].wheelGraphic;
                 wheels[3] = new Wheel();
                 wheels[3].collider = (WheelCollider)tf.FindChild("Collider_rolwheel_right_07").GetComponent(typeof(WheelCollider));
                 wheels[3].wheelGraphic = tf.FindChild("rolwheel_right_07");
-                wheels[3].tireGraphic = wheels[0].wheelGraphic;
+                wheels[3].tireGraphic = wheels[3].wheelGraphic;
                 SetUpSkidmarks();
                 break;
             case "jet":
