@@ -207,6 +207,7 @@ public class Rocket : MonoBehaviour
                 // A locked rocket detonates once it moves away from its target, unless it is still
                 // within explodeDistThresh of the player.
                 if (((dist > prevDist) && !(Vector3.Distance(tf.position, g.player.tf.position) <= explodeDistThresh))) StartCoroutine(explode());
+                prevDist = dist;
             }
             else {
                 if (!g.player) return;
