@@ -226,9 +226,9 @@ using System.Collections;
 							return;
 						}
 					}else{
-						// Once the mode leaves these event states, the event camera is removed and
-						// the counter reset, so the next event starts from tick 1 again.
-						if(cFinishDelay > 0){
+						// Once the mode leaves these event states and finish, the event camera is
+						// removed and the counter reset, so the next event starts from tick 1 again.
+						if(cFinishDelay > 0 && g.mode != "finish"){
 							if(eventCam) Destroy(eventCam.gameObject);
 							cFinishDelay = 0;
 						}
