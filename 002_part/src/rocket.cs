@@ -332,8 +332,9 @@ public class Rocket : MonoBehaviour
                 }
                 else {
                     // Outside multiplayer, damage grows as the target gets closer; the player
-                    // takes a tenth of it.
+                    // takes a tenth of it. As online, a sum above 0 does no damage and no healing.
                     dmg = -5 - ((explodeDistThresh - dist) * dmgCoef);
+                    if (dmg > 0) dmg = 0;
                     if (arr[i].isPlayer) arr[i].addHealth(dmg * 0.1f); else arr[i].addHealth(dmg);
                 }
                 if (dist < explodeDistThresh / 2) dist = explodeDistThresh / 2;

@@ -719,6 +719,8 @@ namespace GameTests
 			Near(100 - 5 + 1 * 4, ai2.health);               // -5 - (2 - 3) x 4
 			Launch(ai1, player.rb.position + new Vector3(0, 0, 1.5f));
 			Near(100 - 0.7f, player.health);                 // a tenth of -5 - (2 - 1.5) x 4
+			Launch(player, ai1.rb.position + new Vector3(0, 0, 10));
+			Near(100 - 5 - 1 * 4, ai1.health);               // -5 - (2 - 10) x 4 is above 0: no healing
 			Frames(1);
 			Assert.False(rocket.renderer.enabled);
 		}
